@@ -28,7 +28,7 @@ namespace KNmRcpspWCF
 			g_usuario = usuario;
 			g_clave = clave;
 			var host = new ServiceHost(typeof(ServidorKNmRcpsp));
-			host.AddServiceEndpoint(typeof(IKNmRcpspWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/KNmRcpspWCF");
+			host.AddServiceEndpoint(typeof(IKNmRcpspWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/KNmRcpspWCF");
 			host.Open();
 			return host;
 		}
