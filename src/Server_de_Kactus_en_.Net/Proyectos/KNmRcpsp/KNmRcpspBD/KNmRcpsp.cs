@@ -474,8 +474,8 @@ namespace KNmRcpspBD
 		private object g_data_in;
 		private object g_data_out;
 		private string g_Txterror;
-		private string g_valueA;
-		private string g_valueB;
+		private string g_servidor;
+		private string g_puerto;
 		public KNmRcpsp()
 		{
 
@@ -483,18 +483,18 @@ namespace KNmRcpspBD
 		
 		private void InicializaServer()
 		{
-			this.Set_Appserver(this.g_valueA, this.g_valueB);
+			this.Set_Appserver(this.g_servidor, this.g_puerto);
 			if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)
 			{
 				throw new COMException(this.g_Txterror);
 			}
 		}
 
-		public void Set_Appserver(string valueA, string valueB)
+		public void Set_Appserver(string servidor, string puerto)
 		{
-			this.g_valueA = valueA;
-			this.g_valueB = valueB;
-			com = new ServiceWrapper<KNmRcpspBD.ServiceReference.IKNmRcpspWCF>(valueA, valueB).Channel;
+			this.g_servidor = servidor;
+			this.g_puerto = puerto;
+			com = new ServiceWrapper<KNmRcpspBD.ServiceReference.IKNmRcpspWCF>(servidor, puerto).Channel;
 		}
 
 		public void Dispose()
