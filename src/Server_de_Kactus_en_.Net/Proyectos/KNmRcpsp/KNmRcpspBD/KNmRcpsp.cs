@@ -354,8 +354,7 @@ namespace KNmRcpspBD
             try
             {
                 object[] _pDataOUT;
-                var _pArrPrograma = (object[]) pArrPrograma;
-                com.BuscarPathProgramaArreglo(_pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out _pDataOUT);
+                com.BuscarPathProgramaArreglo((object[]) pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out _pDataOUT);
                 pDataOUT = _pDataOUT;
             }
             catch(FaultException ex)
@@ -380,10 +379,7 @@ namespace KNmRcpspBD
         {
             try
             {
-                var _pDataIN = (object[]) pDataIN;
-                var result = com.GenerarRMT(_pDataIN);
-
-                return result;
+                return com.GenerarRMT((object[]) pDataIN);
             }
             catch (FaultException ex)
             {
@@ -407,8 +403,7 @@ namespace KNmRcpspBD
         {
             try
             {
-                var _pDataIN = (object[]) pDataIN;
-                com.AsignaEmpresa(_pDataIN);
+                com.AsignaEmpresa((object[]) pDataIN);
             }
             catch(FaultException ex)
             {
@@ -434,8 +429,7 @@ namespace KNmRcpspBD
             try
             {
                 object[] _pDataOUT;
-                var _pDataIN = (object[])pDataIN;
-                var result = com.EjecutarSQL(_pDataIN, out _pDataOUT, out pStError);
+                var result = com.EjecutarSQL((object[])pDataIN, out _pDataOUT, out pStError);
                 pDataOUT = _pDataOUT;
 
                 return result;
@@ -448,8 +442,7 @@ namespace KNmRcpspBD
             {
                 InicializaServer();
                 object[] _pDataOUT;
-                var _pDataIN = (object[])pDataIN;
-                var result = com.EjecutarSQL(_pDataIN, out _pDataOUT, out pStError);
+                var result = com.EjecutarSQL((object[])pDataIN, out _pDataOUT, out pStError);
                 pDataOUT = _pDataOUT;
 
                 return result;
@@ -458,8 +451,7 @@ namespace KNmRcpspBD
             {
                 InicializaServer();
                 object[] _pDataOUT;
-                var _pDataIN = (object[])pDataIN;
-                var result = com.EjecutarSQL(_pDataIN, out _pDataOUT, out pStError);
+                var result = com.EjecutarSQL((object[])pDataIN, out _pDataOUT, out pStError);
                 pDataOUT = _pDataOUT;
 
                 return result;
